@@ -53,7 +53,8 @@ namespace SymeRix.Event
             END_GAME,
             RESET_GAME,
             CONNECTION_CHANGE,
-            BLACK_CARD_CHANGE
+            BLACK_CARD_CHANGE,
+            SYNC
         }
 
 
@@ -81,9 +82,9 @@ namespace SymeRix.Event
 
         public static GameEventType GetGameEventType(NetDataReader reader)
         {
-            // 17 is the last GameEventType value, BLACK_CARD_CHANGE. Update it together with the
+            // 18 is the last GameEventType value, SYNC. Update it together with the
             // enum.
-            return (GameEventType)Utils.GetByteLimit(reader, 17);
+            return (GameEventType)Utils.GetByteLimit(reader, 18);
         }
 
         public static LobbyEventType GetLobbyEventType(NetDataReader reader)
