@@ -207,7 +207,7 @@ public class Card : MonoBehaviour
             specialBlue = card.specialBlue;
 
             spriteRenderer.sprite = StreamingAssetsManager.GetBaseTexture(card.type);
-            cardImageSpriteRenderer.sprite = card.type == SymeRix.Card.CardType.CHARACTER ? StreamingAssetsManager.GetCharacterImage(card.name.ToLower()) : StreamingAssetsManager.GetCardImage(card.name.ToLower());
+            cardImageSpriteRenderer.sprite = card.type == SymeRix.Card.CardType.CHARACTER_CARD ? StreamingAssetsManager.GetCharacterImage(card.name.ToLower()) : StreamingAssetsManager.GetCardImage(card.name.ToLower());
             if (cardSymbolSpriteRenderer != null)
             {
                 cardSymbolSpriteRenderer.sprite = StreamingAssetsManager.getSymbolImage(card.symbol);

@@ -34,24 +34,24 @@ public class CardListPanel : MonoBehaviour
     {
         showDeckList = ScriptableObject.CreateInstance<DeckList>();
         showDeckList.characters = ScriptableObject.CreateInstance<CharacterList>();
-        showDeckList.characters.cardType = SymeRix.Card.CardType.CHARACTER;
+        showDeckList.characters.cardType = SymeRix.Card.CardType.CHARACTER_CARD;
         showDeckList.characters.name = new List<string>();
 
         showDeckList.baseCards = ScriptableObject.CreateInstance<CardList>();
-        showDeckList.baseCards.cardType = SymeRix.Card.CardType.BASIC;
+        showDeckList.baseCards.cardType = SymeRix.Card.CardType.BASIC_CARD;
         showDeckList.baseCards.cards = new List<CardList.Card>();
 
         showDeckList.blueCards = ScriptableObject.CreateInstance<CardList>();
-        showDeckList.blueCards.cardType = SymeRix.Card.CardType.BLUE;
+        showDeckList.blueCards.cardType = SymeRix.Card.CardType.BLUE_CARD;
         showDeckList.blueCards.cards = new List<CardList.Card>();
 
         showDeckList.greenCards = ScriptableObject.CreateInstance<CardList>();
-        showDeckList.greenCards.cardType = SymeRix.Card.CardType.GREEN;
+        showDeckList.greenCards.cardType = SymeRix.Card.CardType.GREEN_CARD;
         showDeckList.greenCards.cards = new List<CardList.Card>();
 
         // Black cards are kept as a name-only CharacterList, like characters, not as a CardList.
         showDeckList.blackCards = ScriptableObject.CreateInstance<CharacterList>();
-        showDeckList.blackCards.cardType = SymeRix.Card.CardType.BLACK;
+        showDeckList.blackCards.cardType = SymeRix.Card.CardType.BLACK_CARD;
         showDeckList.blackCards.name = new List<string>();
 
         card.SetSortingOrder(1);

@@ -22,13 +22,13 @@ public class Character : Card
         {
             id = character.id,
             name = character.name,
-            type = SymeRix.Card.CardType.CHARACTER,
+            type = SymeRix.Card.CardType.CHARACTER_CARD,
             text = character.text
         };
 
         // The card is built here only for the shared name, text and select handling; image and
         // base sprite are then replaced with the character versions.
-        base.SetCard(card, CardTarget.CardTargetType.Character);
+        base.SetCard(card, CardTarget.CardTargetType.CHARACTER);
 
         cardImageSpriteRenderer.sprite = StreamingAssetsManager.GetCharacterImage(character.name.ToLower());
 

@@ -8,6 +8,6 @@ public class CharacterList : ScriptableObject
     /// <summary>
     /// One card type applies to every name in this list.
     /// </summary>
-    public Card.CardType cardType;
+    public SymeRix.Card.CardType cardType;
     public List<string> name;
 }

@@ -149,17 +149,17 @@ public class ChatController : MonoBehaviour
     /// Hearts and tiles print red, other suits black; the sprite index is the symbol value minus
     /// one, so symbol 0 would give -1.
     /// </summary>
-    string CardToString(Card card) => string.Format("<nobr><color={0}><b>{1}</color> <color=\"{2}\">{3}<sprite index={4}></color></b></nobr>",
-    card.type == Card.CardType.INTERVENTION ? "#BBBBFF" : (card.type == Card.CardType.LOCATION ? "#BBFFBB" : "#EECCAA"),
+    string CardToString(SymeRix.Card card) => string.Format("<nobr><color={0}><b>{1}</color> <color=\"{2}\">{3}<sprite index={4}></color></b></nobr>",
+    card.type == SymeRix.Card.CardType.BLUE_CARD ? "#BBBBFF" : (card.type == SymeRix.Card.CardType.GREEN_CARD ? "#BBFFBB" : "#EECCAA"),
     LocalizationManager.instance.GetValue("CARD_NAME", card.name),
-    card.symbol == Card.CardSymbol.HEART || card.symbol == Card.CardSymbol.TILE ? "red" : "black",
+    card.symbol == SymeRix.Card.CardSymbol.HEARTS || card.symbol == SymeRix.Card.CardSymbol.TILES ? "red" : "black",
     cardNumbers[(int)card.number],
     (byte)card.symbol - 1);
 
     /// <summary>
     /// Joins cards as "A, B and C"; two cards give "A and B"; null or empty gives "0".
     /// </summary>
-    string CardsToString(List<Card> cards)
+    string CardsToString(List<SymeRix.Card> cards)
     {
         if (cards == null || cards.Count == 0)
         {
@@ -214,7 +214,7 @@ public class ChatController : MonoBehaviour
     /// <summary>
     /// Sent on the selected channel; the message comes back from the server before it is shown.
     /// </summary>
-    public void SendText(string text) => clientController.Send(Type.CHAT, selectedChat, new ChatEvent { message = text });
+    public void SendText(string text) => clientController.Send(Type.CHAT_EVENT, selectedChat, new ChatEvent { message = text });
 
     public static ChatController GetChatController() => chatController;
 }

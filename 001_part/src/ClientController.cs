@@ -169,29 +169,29 @@ public class ClientController : MonoBehaviour, INetEventListener
     {
     }
 
-    public void OnNetworkReceive(NetPeer peer, NetPacketReader reader, DeliveryMethod deliveryMethod)
+    public void OnNetworkReceive(NetPeer peer, NetPacketReader reader, byte channelNumber, DeliveryMethod deliveryMethod)
     {
         // First byte selects the handler; sub-type bytes are read by the handler.
         Type type = (Type)reader.GetByte();
         switch (type)
         {
-            case Type.LOBBY:
+            case Type.LOBBY_EVENT:
                 if (sceneEventListener != null)
                 {
                     sceneEventListener.OnLobbyReceive(peer, reader);
                 }
                 break;
-            case Type.GAME:
+            case Type.GAME_EVENT:
                 if (sceneEventListener != null)
                 {
                     sceneEventListener.OnGameReceive(peer, reader);
                 }
                 break;
-            case Type.CHAT:
+            case Type.CHAT_EVENT:
                 ChatEventType chatEventType = GetChatEventType(reader);
                 chatController.OnChatEvent(chatEventType, reader);
                 break;
-            case Type.ANY:
+            case Type.LOGIN_EVENT:
                 if (sceneEventListener != null)
                 {
                     sceneEventListener.OnAnyReceive(peer, reader);

@@ -97,7 +97,7 @@ public class ConnectScene : MonoBehaviour, IGameEventListener
             loginRequest.userId = "QUEST";
         }
 
-        clientController.Send(GameEvent.Type.ANY, loginRequest);
+        clientController.Send(GameEvent.Type.LOGIN_EVENT, loginRequest);
         connectingText.text = "Logging in...";
     }
 

@@ -35,7 +35,7 @@ public class CreateGameController : MonoBehaviour
         // Both buttons stay disabled after sending; nothing here turns them back on.
         createGameButton.interactable = false;
         cancelCreateGameButton.interactable = false;
-        clientController.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.CreateGame, new GameCreate
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.CREATE_GAME, new GameCreate
         {
             maxPlayers = numberPanel.value,
             title = gameName.text,

@@ -25,6 +25,10 @@ public class GameHistory : MonoBehaviour
     public GameHistoryPanel[] gameHistoryPanels;
     private int page;
     private int maxPage;
+    /// <summary>
+    /// Base address of the stats web service.
+    /// </summary>
+    public string statsUrl = "https://bnj-stats.example";
     private ClientController clientController;
 
     private void Start()
@@ -72,7 +76,7 @@ public class GameHistory : MonoBehaviour
 
     private IEnumerator GetHistory(int page)
     {
-        using (var www = UnityWebRequest.Get("https://bnj-stats.example/api/gamehistory.php?id=" +
+        using (var www = UnityWebRequest.Get(statsUrl + "/api/gamehistory.php?id=" +
                                              clientController.webPlayerId + "&page=" + page))
         {
             yield return www.SendWebRequest();

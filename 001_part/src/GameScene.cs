@@ -232,7 +232,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
 
         // Asks the server for the deck state right after the scene starts; the answer drives
         // creation of the player tables.
-        clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, new CardSelect { targetType = CardTarget.CardTargetType.DECK });
+        clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, new CardSelect { targetType = CardTarget.CardTargetType.BASE });
     }
 
     void Update()
@@ -276,7 +276,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 zoomSelectedCard.gameObject.SetActive(true);
                 selectCardZoom = true;
                 selectedCardZoom = hitCard;
-                zoomSelectedCard.SetCard(hitCard.CardData, CardTarget.CardTargetType.DECK);
+                zoomSelectedCard.SetCard(hitCard.CardData, CardTarget.CardTargetType.BASE);
 
                 if (hitCard.IsSelected())
                 {
@@ -360,14 +360,14 @@ public class GameScene : MonoBehaviour, IGameEventListener
                             Debug.Log($"Clicked on card {hitCard.Id}");
                             // Clicking another player's dropped card is sent as a request for the
                             // top card of that player's deck instead of the card itself.
-                            if (hitCard.CardSelect.targetType == CardTarget.CardTargetType.DROPED_CARD
+                            if (hitCard.CardSelect.targetType == CardTarget.CardTargetType.DROP
                             && hitCard.CardSelect.playerId != ownPlayerTable.PlayerId)
                             {
-                                clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, new CardSelect { targetType = CardTarget.CardTargetType.DECK, playerId = hitCard.CardSelect.playerId, order = 1, });
+                                clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, new CardSelect { targetType = CardTarget.CardTargetType.BASE, playerId = hitCard.CardSelect.playerId, order = 1, });
                             }
                             else
                             {
-                                clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, hitCard.CardSelect);
+                                clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, hitCard.CardSelect);
                             }
                         }
                     }
@@ -376,7 +376,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                         hit = RayCastTest(LayerMask.GetMask("Character"));
                         if (hit.collider != null)
                         {
-                            clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, new CardSelect { targetType = CardTarget.CardTargetType.BASE_CARD });
+                            clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, new CardSelect { targetType = CardTarget.CardTargetType.CHARACTER });
                         }
                     }
                     break;
@@ -386,7 +386,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                     // hovered player sends nothing.
                     if (selectedPlayerEvent != null)
                     {
-                        clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.PLAYER_SELECTED, new PlayerSelect { playerId = selectedPlayerEvent.PlayerId });
+                        clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.PLAYER_SELECT, new PlayerSelect { playerId = selectedPlayerEvent.PlayerId });
                         selectedPlayerEvent = null;
                     }
                     break;
@@ -397,7 +397,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                         Character hitCharacter = hit.collider.gameObject.GetComponent<Character>();
                         if (hitCharacter != null)
                         {
-                            clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, new CardSelect { order = hitCharacter.GetCharacter().id });
+                            clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, new CardSelect { order = hitCharacter.GetCharacter().id });
                         }
                     }
                     break;
@@ -491,14 +491,14 @@ public class GameScene : MonoBehaviour, IGameEventListener
     {
         // The button is disabled so one click sends only one play again request.
         playAgainButtonGameObject.GetComponent<Button>().enabled = false;
-        clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.REQUEST_PLAY_AGAIN);
+        clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.RESET_GAME);
     }
 
     public void Skip()
     {
         if (selectedPlayer == ownPlayerTable)
         {
-            clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.CARD_SELECTED, new CardSelect { targetType = CardTarget.CardTargetType.REQUEST_SKIP });
+            clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.CARD_SELECT, new CardSelect { targetType = CardTarget.CardTargetType.SKIP });
         }
     }
     public void Leave()
@@ -506,7 +506,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
         // Leaving is only sent once the game has ended or the own player is dead.
         if (gameSelectingType == GameSelectingType.END || ownPlayerTable.GetDeath())
         {
-            clientController.Send(GameEvent.Type.LOBBY, GameEvent.LobbyEventType.LEAVE, new GameLeave(clientController.currentGameId));
+            clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.LEAVE_GAME, new GameLeave(clientController.currentGameId));
         }
     }
     RaycastHit2D RayCastTest(LayerMask mask)
@@ -644,7 +644,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
         if (lastSyncId + 1 != syncId)
         {
             Debug.LogWarning($"Wrong ID move!! Got {syncId} but expected {lastSyncId + 1}");
-            clientController.Send(GameEvent.Type.GAME, GameEvent.GameEventType.SYNC);
+            clientController.Send(GameEvent.Type.GAME_EVENT, GameEvent.GameEventType.SYNC);
             return false;
         }
         lastSyncId = syncId;
@@ -931,7 +931,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
 
         switch (gameEventType)
         {
-            case GameEvent.GameEventType.MOVE_CARD:
+            case GameEvent.GameEventType.CARD_MOVE:
                 CardMove cardMove = new CardMove();
                 cardMove.Deserialize(reader);
                 // A card move that fails the sync check is not applied at all.
@@ -984,28 +984,28 @@ public class GameScene : MonoBehaviour, IGameEventListener
 
                 break;
 
-            case GameEvent.GameEventType.CARD_SELECT_EVENT:
+            case GameEvent.GameEventType.CARD_SELECT:
                 Debug.Log("Card select event");
                 GameSelectingType = GameSelectingType.CARD;
                 CardSelect cardSelect = new CardSelect();
                 cardSelect.Deserialize(reader);
                 SelectCard(ownPlayerTable.GetCardById(cardSelect.cardId));
                 break;
-            case GameEvent.GameEventType.OWN_CARD_SELECT_EVENT:
+            case GameEvent.GameEventType.OWN_CARD_SELECT:
                 Debug.Log("Own card select event");
                 GameSelectingType = GameSelectingType.OWN_CARD;
                 cardSelect = new CardSelect();
                 cardSelect.Deserialize(reader);
                 SelectCard(ownPlayerTable.GetCardById(cardSelect.cardId));
                 break;
-            case GameEvent.GameEventType.PLAYER_SELECT_EVENT_OWN:
+            case GameEvent.GameEventType.PLAYER_SELECT_OWN:
                 Debug.Log("Player select event");
                 GameSelectingType = GameSelectingType.PLAYER_OWN;
                 cardSelect = new CardSelect();
                 cardSelect.Deserialize(reader);
                 SelectCard(ownPlayerTable.GetCardById(cardSelect.cardId));
                 break;
-            case GameEvent.GameEventType.PLAYER_SELECT_EVENT:
+            case GameEvent.GameEventType.PLAYER_SELECT:
                 Debug.Log("Player select event");
                 GameSelectingType = GameSelectingType.PLAYER;
                 cardSelect = new CardSelect();
@@ -1013,7 +1013,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 SelectCard(ownPlayerTable.GetCardById(cardSelect.cardId));
                 break;
 
-            case GameEvent.GameEventType.FULL_GAME_INFO:
+            case GameEvent.GameEventType.FULL_GAME_EVENT:
                 Debug.Log("Got full game info");
                 FullGameInfo fullGameInfo = new FullGameInfo();
                 fullGameInfo.Deserialize(reader);
@@ -1029,7 +1029,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 SetFullGameEvent(fullGameInfo);
                 break;
 
-            case GameEvent.GameEventType.CARD_LIST_EVENT:
+            case GameEvent.GameEventType.CARD_LIST_SELECT:
                 CardListEvent cardListEvent = new CardListEvent();
                 cardListEvent.Deserialize(reader);
                 OnSelectList(true, cardListEvent);
@@ -1056,7 +1056,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                     skipCancelButtonGameObject.SetActive(false);
                 }
                 break;
-            case GameEvent.GameEventType.PLAYER_CONNECTION:
+            case GameEvent.GameEventType.CONNECTION_CHANGE:
                 Debug.Log("Got player connection");
                 ConnectionChange connectionChange = new ConnectionChange();
                 connectionChange.Deserialize(reader);
@@ -1268,7 +1268,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 SceneManager.LoadScene("LobbyScene");
                 break;
 
-            case GameEvent.LobbyEventType.LEAVE:
+            case GameEvent.LobbyEventType.LEAVE_GAME:
                 SceneManager.LoadScene("MenuScene");
                 break;
         }

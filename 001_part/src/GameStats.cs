@@ -51,6 +51,10 @@ public class GameStats : MonoBehaviour
     public DefGameStatPanel defGameStatPanelAll;
     public DefGameStatPanel defGameStatPanelVvv;
     public DefGameStatPanel defGameStatPanelDuel;
+    /// <summary>
+    /// Base address of the stats web service.
+    /// </summary>
+    public string statsUrl = "https://bnj-stats.example";
     private ClientController clientController;
 
     private void Start()
@@ -71,7 +75,7 @@ public class GameStats : MonoBehaviour
 
     private IEnumerator GetStats()
     {
-        using (var www = UnityWebRequest.Get("https://bnj-stats.example/api/gamestats.php?id=" +
+        using (var www = UnityWebRequest.Get(statsUrl + "/api/gamestats.php?id=" +
                                              clientController.webPlayerId))
         {
             yield return www.SendWebRequest();

@@ -7,9 +7,14 @@ public class InfoTextPanel : MonoBehaviour
 {
     public TMPro.TMP_Text title;
     public Button okButton;
+    public Color normalColor = Color.white;
+    public Color negativeColor = Color.red;
+
+    public enum Type { NORMAL, NEGATIVE }
 
     public void ShowInfo(string info)
     {
+        title.color = normalColor;
         title.text = LocalizationManager.instance.GetValue("UI", info);
         gameObject.SetActive(true);
         okButton.gameObject.SetActive(true);
@@ -22,10 +27,18 @@ public class InfoTextPanel : MonoBehaviour
     public void ShowInfo(string info, int waitTime)
     {
         okButton.gameObject.SetActive(false);
+        title.color = normalColor;
         title.text = LocalizationManager.instance.GetValue("UI", info);
         gameObject.SetActive(true);
         if (waitTime > 0) 
             StartCoroutine(AllowOKButton(waitTime));
+    }
+
+    public void ShowInfo(string info, Type type)
+    {
+        ShowInfo(info);
+        if (type == Type.NEGATIVE)
+            title.color = negativeColor;
     }
 
     private IEnumerator AllowOKButton(int waitTime)

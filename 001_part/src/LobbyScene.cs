@@ -35,7 +35,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
         clientController.SetSceneEventListener(this);
         discordManager = DiscordManager.getDiscordManager();
         // Asks for the full lobby state; the reply arrives as a GetInfo event in OnLobbyReceive.
-        clientController.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.GetInfo);
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.LOBBY_INFO);
         var activity = new Activity
         {
             State = "In Lobby",
@@ -46,13 +46,13 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
 
     public void StartGame()
     {
-        clientController.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.StartGame);
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.START_GAME);
     }
 
     public void LeaveGame()
     {
         // Tells the server first, then leaves the scene locally without waiting for a reply.
-        clientController.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.LeaveGame,
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.LEAVE_GAME,
             new GameLeave(clientController.currentGameId));
 
         SceneManager.LoadScene("MenuScene");
@@ -74,7 +74,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
         Debug.Log(lobbyEventType);
         switch (lobbyEventType)
         {
-            case GameEvent.LobbyEventType.ChangePlayerListPanel:
+            case GameEvent.LobbyEventType.PLAYER_LIST:
                 var playerList = new PlayerList();
                 playerList.Deserialize(reader);
 
@@ -85,28 +85,28 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
 
                 playerListPanelController.SetUserInfo(playerList.userInfos);
                 break;
-            case GameEvent.LobbyEventType.CountChange:
+            case GameEvent.LobbyEventType.GAME_STATE_CHANGE:
                 var s = reader.GetByte();
                 // Only the value 2 switches to the game scene; other values are ignored.
                 if (s == 2) SceneManager.LoadScene("GameScene");
                 break;
-            case GameEvent.LobbyEventType.LeaveGame:
+            case GameEvent.LobbyEventType.LEAVE_GAME:
                 SceneManager.LoadScene("MenuScene");
                 break;
-            case GameEvent.LobbyEventType.ResetValues:
+            case GameEvent.LobbyEventType.GAME_SETTING_RESET:
                 foreach (var numberPanelController in numberPanelControllers)
                     numberPanelController.ResetValue();
                 break;
-            case GameEvent.LobbyEventType.AllSettingsChange:
+            case GameEvent.LobbyEventType.GAME_SETTING:
                 var oneChange = new GameSetting();
                 oneChange.Deserialize(reader);
                 // Each entry is applied as an absolute Set, whatever option the sender used.
                 foreach (var oneGameSettingSet in oneChange.settings)
-                    SetGameSetting(FindNumberPanelController(oneGameSettingSet.settings), SettingsOption.Set,
+                    SetGameSetting(FindNumberPanelController(oneGameSettingSet.settings), SettingsOption.SET,
                         oneGameSettingSet.value);
                 break;
 
-            case GameEvent.LobbyEventType.SettingChange:
+            case GameEvent.LobbyEventType.GAME_SETTING_ONE:
                 var settingChange = new OneGameSetting();
                 settingChange.Deserialize(reader);
                 // FindNumberPanelController returns null for a setting with no panel, and
@@ -114,7 +114,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
                 SetGameSetting(FindNumberPanelController(settingChange.settings), settingChange.settingsOption,
                     settingChange.value);
                 break;
-            case GameEvent.LobbyEventType.GetInfo:
+            case GameEvent.LobbyEventType.LOBBY_INFO:
                 var gameInfo = new GameInfo();
                 gameInfo.Deserialize(reader);
                 // Uses SetPanelControllerValue, which skips settings without a panel.
@@ -195,16 +195,16 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
     {
         switch (settingsOption)
         {
-            case SettingsOption.Add:
+            case SettingsOption.ADD:
                 numberPanelController.AddNumber();
                 break;
-            case SettingsOption.Sub:
+            case SettingsOption.SUB:
                 numberPanelController.SubNumber();
                 break;
-            case SettingsOption.Reset:
+            case SettingsOption.RESET:
                 numberPanelController.ResetValue();
                 break;
-            case SettingsOption.Set:
+            case SettingsOption.SET:
                 numberPanelController.SetValue(value);
                 break;
         }
@@ -218,7 +218,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
         foreach (var numberPanelController in numberPanelControllers) numberPanelController.ResetValue();
 
         var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.ResetValues);
+        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING_RESET);
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
         }
 
         var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.AllSettingsChange, allChange);
+        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
     }
 
     /// <summary>
@@ -269,7 +269,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
             });
 
         var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.Lobby, GameEvent.LobbyEventType.AllSettingsChange, allChange);
+        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
     }
 
     public void OnGameReceive(NetPeer peer, NetPacketReader reader)

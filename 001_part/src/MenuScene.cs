@@ -48,7 +48,7 @@ public class MenuScene : MonoBehaviour, IGameEventListener
 	public void ReloadAllGamesInfo()
 	{
 		Debug.Log("Reloading all games info");
-		clientController.Send(GameEvent.Type.LOBBY, GameEvent.LobbyEventType.ALL_GAMES_INFO);
+		clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.ALL_GAMES_INFO);
 	}
 
 	public void SetAllGamesInfo(List<GameInfo> allGamesInfo)
@@ -115,7 +115,7 @@ public class MenuScene : MonoBehaviour, IGameEventListener
 		{
 			gameId = selectedGameInfo.id
 		};
-		clientController.Send(GameEvent.Type.LOBBY, GameEvent.LobbyEventType.GAME_JOIN, gameJoin);
+		clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.JOIN_GAME, gameJoin);
 	}
 
 	public void ConnectToGame(string password)
@@ -129,7 +129,7 @@ public class MenuScene : MonoBehaviour, IGameEventListener
 			gameId = selectedGameInfo.id,
 			pass = password
 		};
-		clientController.Send(GameEvent.Type.LOBBY, GameEvent.LobbyEventType.GAME_JOIN, gameJoin);
+		clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.JOIN_GAME, gameJoin);
 	}
 
 	public void QuitGame()
@@ -159,7 +159,7 @@ public class MenuScene : MonoBehaviour, IGameEventListener
 				allGamesInfoEvent.Deserialize(reader);
 				SetAllGamesInfo(allGamesInfoEvent.allGamesInfo);
 				break;
-			case GameEvent.LobbyEventType.GAME_JOIN:
+			case GameEvent.LobbyEventType.JOIN_GAME:
 				SymeRix.Event.Game.GameJoin gameJoin = new SymeRix.Event.Game.GameJoin();
 				gameJoin.Deserialize(reader);
 				System.Console.WriteLine(gameJoin.gameId);

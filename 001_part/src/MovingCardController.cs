@@ -1,4 +1,4 @@
-using SymeRix.Event.Game.CardTarget;
+using static SymeRix.Event.Game.CardTarget;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -83,7 +83,7 @@ public class MovingCardController : MonoBehaviour
 		PlayerTable playerTable = gameScene.GetPlayerTable(cardMove.cardSource.playerId);
 		switch (cardMove.cardSource.targetType)
 		{
-			case CardTargetType.CARDS_BASE:
+			case CardTargetType.BASE:
 				sourceCard = gameScene.baseCard;
 				// Hidden moves from a pile carry only a count, visible ones carry the card list.
 				if (cardMove.cards.Count < 1)
@@ -95,7 +95,7 @@ public class MovingCardController : MonoBehaviour
 					cardsData = cardMove.cards;
 				}
 				break;
-			case CardTargetType.CARDS_DROPPED:
+			case CardTargetType.DROP:
 				sourceCard = gameScene.dropCard;
 				if (cardMove.cards.Count < 1)
 				{
@@ -106,7 +106,7 @@ public class MovingCardController : MonoBehaviour
 					cardsData = cardMove.cards;
 				}
 				break;
-			case CardTargetType.PLAYER_HAND:
+			case CardTargetType.HAND:
 				sourceCardHolder = playerTable.handCardHolder;
 				// Another player's hand holds face-down cards, so cards are taken by count (the
 				// larger of count and list size) rather than matched by data.
@@ -131,7 +131,7 @@ public class MovingCardController : MonoBehaviour
 					sourceCards = playerTable.handCardHolder.GetCards(cardMove.cards);
 				}
 				break;
-			case CardTargetType.PLAYER_TABLE:
+			case CardTargetType.TABLE:
 				sourceCardHolder = playerTable.tableCardHolder;
 				sourceCards = playerTable.tableCardHolder.GetCards(cardMove.cards);
 				break;
@@ -158,13 +158,13 @@ public class MovingCardController : MonoBehaviour
 		playerTable = gameScene.GetPlayerTable(cardMove.cardTarget.playerId);
 		switch (cardMove.cardTarget.targetType)
 		{
-			case CardTargetType.PLAYER_HAND:
+			case CardTargetType.HAND:
 				targetCardHolder = playerTable.handCardHolder;
 				break;
-			case CardTargetType.PLAYER_TABLE:
+			case CardTargetType.TABLE:
 				targetCardHolder = playerTable.tableCardHolder;
 				break;
-			case CardTargetType.CARDS_DROPPED:
+			case CardTargetType.DROP:
 				targetCard = gameScene.dropCard;
 				break;
 		}
@@ -256,7 +256,7 @@ public class MovingCardController : MonoBehaviour
 		{
 			// Cards leave another player's hand without identity, so any card is removed;
 			// elsewhere the specific card is removed.
-			if(movingCard.sourceCardHolder.cardTargetType == CardTargetType.PLAYER_HAND && movingCard.sourceCardHolder != gameScene.OwnPlayerTable.handCardHolder)
+			if(movingCard.sourceCardHolder.cardTargetType == CardTargetType.HAND && movingCard.sourceCardHolder != gameScene.OwnPlayerTable.handCardHolder)
             {
 				movingCard.sourceCardHolder.RemoveCard();
             }
@@ -270,7 +270,7 @@ public class MovingCardController : MonoBehaviour
 		{
 			// The target slot is added and laid out now so its final position is known, but stays
 			// hidden until the flying card arrives.
-			if (movingCard.targetCardHolder.cardTargetType == CardTargetType.PLAYER_HAND && movingCard.targetCardHolder != gameScene.OwnPlayerTable.handCardHolder)
+			if (movingCard.targetCardHolder.cardTargetType == CardTargetType.HAND && movingCard.targetCardHolder != gameScene.OwnPlayerTable.handCardHolder)
 			{
 				targetCard = movingCard.targetCardHolder.AddCard();
 			}

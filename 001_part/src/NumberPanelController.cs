@@ -81,7 +81,7 @@ public class NumberPanelController : MonoBehaviour
         {
             // Only ADD or SUB is sent, not the value, so client and server must start from the
             // same value.
-            ClientController.getClientController().Send(SymeRix.Event.GameEvent.Type.LOBBY, SymeRix.Event.GameEvent.LobbyEventType.SETTINGS_INFO, new OneGameSetting() { settings = settingType, settingsOption = SettingsOption.ADD});
+            ClientController.getClientController().Send(SymeRix.Event.GameEvent.Type.LOBBY_EVENT, SymeRix.Event.GameEvent.LobbyEventType.GAME_SETTING_ONE, new OneGameSetting() { settings = settingType, settingsOption = SettingsOption.ADD});
         }
 
         if (toggleType)
@@ -103,7 +103,7 @@ public class NumberPanelController : MonoBehaviour
         }
         else if (sendSettings)
         {
-            ClientController.getClientController().Send(SymeRix.Event.GameEvent.Type.LOBBY, SymeRix.Event.GameEvent.LobbyEventType.SETTINGS_INFO, new OneGameSetting() { settings = settingType, settingsOption = SettingsOption.SUB });
+            ClientController.getClientController().Send(SymeRix.Event.GameEvent.Type.LOBBY_EVENT, SymeRix.Event.GameEvent.LobbyEventType.GAME_SETTING_ONE, new OneGameSetting() { settings = settingType, settingsOption = SettingsOption.SUB });
         }
 
         if (toggleType)

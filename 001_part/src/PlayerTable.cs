@@ -108,8 +108,8 @@ public class PlayerTable : MonoBehaviour
     public void SetPlayerInfo(PlayerInfo playerInfo)
     {
         // DisposedDead counts both as dead and as disconnected.
-        this.death = playerInfo.playerStatus == PlayerInfo.PlayerStatus.Dead || playerInfo.playerStatus == PlayerInfo.PlayerStatus.DisposedDead;
-        this.connection = playerInfo.playerStatus != PlayerInfo.PlayerStatus.Disconnected && playerInfo.playerStatus != PlayerInfo.PlayerStatus.DisposedDead;
+        this.death = playerInfo.playerStatus == PlayerInfo.PlayerStatus.DEAD || playerInfo.playerStatus == PlayerInfo.PlayerStatus.DEAD_AND_DISONNECTED;
+        this.connection = playerInfo.playerStatus != PlayerInfo.PlayerStatus.DISCONNECTED && playerInfo.playerStatus != PlayerInfo.PlayerStatus.DEAD_AND_DISONNECTED;
 
         playerId = playerInfo.id;
         playerName = playerInfo.userInfo.name;
@@ -119,7 +119,7 @@ public class PlayerTable : MonoBehaviour
         handCardHolder.SetPlayerId(PlayerId);
         tableCardHolder.SetPlayerId(PlayerId);
 
-        if (playerInfo.gameRole != PlayerInfo.GameRoles.Unknown)
+        if (playerInfo.gameRole != PlayerInfo.GameRoles.NONE)
         {
             role.gameObject.SetActive(true);
             role.sprite = StreamingAssetsManager.getRoleImage(playerInfo.gameRole);

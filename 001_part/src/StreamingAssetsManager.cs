@@ -316,15 +316,15 @@ public class StreamingAssetsManager : MonoBehaviour
     {
         switch(cardType)
         {
-            case SymeRix.Card.CardType.BASIC:
+            case SymeRix.Card.CardType.BASIC_CARD:
                 return imageData.basicCard;
-            case SymeRix.Card.CardType.BLUE:
+            case SymeRix.Card.CardType.BLUE_CARD:
                 return imageData.blueCard;
-            case SymeRix.Card.CardType.GREEN:
+            case SymeRix.Card.CardType.GREEN_CARD:
                 return imageData.greenCard;
-            case SymeRix.Card.CardType.CHARACTER:
+            case SymeRix.Card.CardType.CHARACTER_CARD:
                 return imageData.characterCard;
-            case SymeRix.Card.CardType.BLACK:
+            case SymeRix.Card.CardType.BLACK_CARD:
                 return imageData.blackCard;
             default:
                 return null;
@@ -354,7 +354,7 @@ public class StreamingAssetsManager : MonoBehaviour
         {
             case SymeRix.PlayerInfo.GameRoles.SHERIFF:
                 return imageData.sheriffRole;
-            case SymeRix.PlayerInfo.GameRoles.VICE:
+            case SymeRix.PlayerInfo.GameRoles.DEPUTY:
                 return imageData.viceRole;
             case SymeRix.PlayerInfo.GameRoles.OUTLAW:
                 return imageData.outlawRole;
