@@ -52,7 +52,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool persistent;
+        internal bool persistent, asset;
         bool active = true;
         public int layer;
         public Transform transform => (Transform)components[0];
@@ -71,7 +71,7 @@ namespace UnityEngine
         }
 
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => active && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -91,6 +91,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>() => !activeInHierarchy ? new T[0] :
+            components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
 
         public T GetComponentInChildren<T>()
         {
@@ -237,6 +240,13 @@ namespace UnityEngine
         /// <summary>Every live game object, for the start's console.</summary>
         public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
 
+        /// <summary>Makes a prefab asset: kept across loads, outside every scene, a source for Instantiate.</summary>
+        public static GameObject Prefab(GameObject go)
+        {
+            go.asset = go.persistent = true;
+            return go;
+        }
+
         /// <summary>Builds objects as a scene or prefab would hold them: Awake waits until the end.</summary>
         public static void Build(Action build)
         {
@@ -324,6 +334,9 @@ namespace UnityEngine
                 foreach (var o in objects.Where(o => o.transform.parent == null && !o.persistent).ToList()) Kill(o);
                 sceneName = scenes[index].name;
                 Build(scenes[index].build);
+                // What Awake destroyed is gone before the scene's first Start, as in Unity.
+                foreach (var o in destroyQueue.ToList()) Kill(o);
+                destroyQueue.Clear();
             }
         }
 
