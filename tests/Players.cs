@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+/// <summary>
+/// A program of the solution run as a process: the server stand-in or the start, driven through
+/// its console the way a player (or the server's operator) would.
+/// </summary>
+public sealed class Program : IDisposable
+{
+    static readonly string Root = FindRoot();
+    readonly Process process;
+    readonly List<string> lines = new List<string>();
+    int cursor;
+
+    Program(string project, string dll, IEnumerable<string> args)
+    {
+        var config = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)));
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Root };
+        info.ArgumentList.Add(Path.Combine(Root, project, "bin", config, "net10.0", dll));
+        foreach (var a in args) info.ArgumentList.Add(a);
+        process = Process.Start(info);
+        process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+        process.BeginOutputReadLine();
+    }
+
+    static string FindRoot()
+    {
+        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            if (File.Exists(Path.Combine(dir.FullName, "Client.slnx"))) return dir.FullName;
+        throw new DirectoryNotFoundException("Client.slnx");
+    }
+
+    public static int FreePort()
+    {
+        using var udp = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+        udp.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+        using var tcp = new TcpListener(IPAddress.Loopback, ((IPEndPoint)udp.LocalEndPoint).Port + 1);
+        tcp.Start();
+        return ((IPEndPoint)udp.LocalEndPoint).Port;
+    }
+
+    /// <summary>The server stand-in on a free port; its stats service listens on the next one.</summary>
+    public static Program Server(int port, params string[] args)
+    {
+        var server = new Program("stubs/Server", "Server.dll", new[] { port.ToString() }.Concat(args));
+        server.WaitFor("listening on");
+        return server;
+    }
+
+    public static Program Start(int port, params string[] args) =>
+        new Program("example", "example.dll", new[] { "--port", port.ToString(), "--prefs", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") }.Concat(args));
+
+    public void Send(params string[] commands)
+    {
+        foreach (var c in commands) process.StandardInput.WriteLine(c);
+        process.StandardInput.Flush();
+    }
+
+    /// <summary>Waits for a line holding text, after the last line found; returns it.</summary>
+    public string WaitFor(string text, int seconds = 15)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < until)
+        {
+            lock (lines)
+                for (; cursor < lines.Count; cursor++)
+                    if (lines[cursor].Contains(text)) return lines[cursor++];
+            Thread.Sleep(20);
+        }
+        lock (lines) throw new Xunit.Sdk.XunitException($"no '{text}' in:\n" + string.Join("\n", lines.TakeLast(60)));
+    }
+
+    /// <summary>Everything `show` reports, once it holds each of the given texts.</summary>
+    public string Show(params string[] expected)
+    {
+        var until = DateTime.Now.AddSeconds(15);
+        string shown;
+        do
+        {
+            Send("show");
+            WaitFor("--- show");
+            int from = cursor - 1;
+            WaitFor("--- end");
+            lock (lines) shown = string.Join("\n", lines.Skip(from).Take(cursor - from - 1)) + "\n";
+            if (expected.All(shown.Contains)) return shown;
+            Thread.Sleep(100);
+        } while (DateTime.Now < until);
+        throw new Xunit.Sdk.XunitException($"expected [{string.Join(", ", expected)}] in:\n{shown}");
+    }
+
+    public void Dispose()
+    {
+        try { Send("quit"); process.WaitForExit(3000); } catch (IOException) { }
+        if (!process.HasExited) process.Kill(true);
+        process.Dispose();
+    }
+}
