@@ -119,7 +119,9 @@ public static class Scenes
         table.tableCardHolder = Holder<CardHolder>("tableCardHolder", table.transform, cardPrefab, Target.TABLE);
         playerTablePrefab = Engine.Prefab(Fill(table).gameObject);
 
-        gameRowPrefab = Engine.Prefab(Fill(Add<GameInfoPanel>("GameRow")).gameObject);
+        var row = Fill(Add<GameInfoPanel>("GameRow"));
+        row.lockGameObject.AddComponent<TextMeshProUGUI>().text = "locked";
+        gameRowPrefab = Engine.Prefab(row.gameObject);
         userRowPrefab = Engine.Prefab(Fill(Add<UserInfoPanelController>("UserRow")).gameObject);
         var cardButton = Add<CardButton>("CardButton");
         On(cardButton.gameObject.AddComponent<Button>(), cardButton, "Clicked");

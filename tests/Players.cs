@@ -102,3 +102,45 @@ public sealed class Program : IDisposable
         process.Dispose();
     }
 }
+
+/// <summary>A server stand-in and two players, the first the owner of game 1.</summary>
+public sealed class Table : IDisposable
+{
+    public readonly Program server, owner, guest;
+
+    public Table(string pass = null, bool join = true)
+    {
+        int port = Program.FreePort();
+        server = Program.Server(port);
+        owner = Program.Start(port);
+        owner.Show("--- show MenuScene");
+        guest = Program.Start(port);
+        guest.Show("--- show MenuScene");
+        owner.Send("click createButton", "type gameName Table");
+        if (pass != null) owner.Send("click togglePrivate", "type gamePass " + pass);
+        owner.Send("click createGameButton");
+        owner.Show("--- show LobbyScene", "text username: Guest 1");
+        if (!join) return;
+        guest.Show("text gameNameText: Table");
+        guest.Send("click Table", "click joinButton");
+        if (pass != null) guest.Send("type gamePass " + pass, "click joinGameButton");
+        guest.Show("--- show LobbyScene");
+        owner.Show("text username: Guest 2");
+    }
+
+    /// <summary>Both players in the game scene.</summary>
+    public Table Started()
+    {
+        owner.Send("click startGameButton");
+        owner.Show("--- show GameScene");
+        guest.Show("--- show GameScene");
+        return this;
+    }
+
+    public void Dispose()
+    {
+        guest.Dispose();
+        owner.Dispose();
+        server.Dispose();
+    }
+}
