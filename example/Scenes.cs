@@ -117,6 +117,8 @@ public static class Scenes
         table.character = (Character)MakeCard("character", table.transform, typeof(Character), "Character");
         table.handCardHolder = Holder<CardHolder>("handCardHolder", table.transform, cardPrefab, Target.HAND);
         table.tableCardHolder = Holder<CardHolder>("tableCardHolder", table.transform, cardPrefab, Target.TABLE);
+        table.nicknameCanvasTransform = (RectTransform)Obj("nicknameCanvas", table.transform).transform;
+        table.nicknameText = Add<TextMeshProUGUI>("nicknameText", table.nicknameCanvasTransform);
         playerTablePrefab = Engine.Prefab(Fill(table).gameObject);
 
         var row = Fill(Add<GameInfoPanel>("GameRow"));
@@ -354,7 +356,7 @@ public static class Scenes
         game.blackCard.transform.localPosition = new Vector3(1.2f, 0.3f);
 
         game.selectListcardHolder = Holder<CardHolder>("selectList", null, cardPrefab, Target.SELECT_LIST, false);
-        game.characterHolder = Holder<CharacterHolder>("characterHolder", null, characterPrefab, Target.CHARACTER, false);
+        game.characterHolder = Holder<CharacterHolder>("characterHolder", null, characterPrefab, Target.CHARACTER);
         foreach (var holder in new CardHolder[] { game.selectListcardHolder, game.characterHolder })
         {
             holder.transform.localPosition = new Vector3(-3, -0.8f);

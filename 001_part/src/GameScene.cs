@@ -1143,6 +1143,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 endGame.Deserialize(reader);
                 skipCancelButtonGameObject.SetActive(false);
                 leaveButtonGameObject.SetActive(true);
+                gameSelectingType = GameSelectingType.END;
                 timerText.color = infoText.color = Color.yellow;
 
                 // Role NONE means the game did not finish normally; the message goes to whichever
