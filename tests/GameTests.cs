@@ -146,4 +146,18 @@ public class GameTests
         t.owner.Send("resize 1280 720");
         t.owner.Show("id=10 name=BANG at 444 62");
     }
+
+    /// <summary>Job 20: the Discord activity follows the screens.</summary>
+    [Fact]
+    public void PresenceFollowsTheScreens()
+    {
+        using var t = new Table();
+        Assert.True(t.owner.Printed("presence: cleared"));
+        Assert.True(t.owner.Printed("presence: state=In Menu details= instance=False"));
+        Assert.True(t.guest.Printed("presence: state=In Lobby details= instance=True party=2/7"));
+        t.Started();
+        t.server.Send("Guest 1 GAME_EVENT FULL_GAME_EVENT " + Full);
+        t.owner.Show("name=BANG");
+        Assert.True(t.owner.Printed("presence: state=In Game details= instance=True party=0/0 image=willy text=WILLY THE KID start=1"));
+    }
 }

@@ -77,6 +77,12 @@ public sealed class Program : IDisposable
         lock (lines) throw new Xunit.Sdk.XunitException($"no '{text}' in:\n" + string.Join("\n", lines.TakeLast(60)));
     }
 
+    /// <summary>Whether any line so far holds text.</summary>
+    public bool Printed(string text)
+    {
+        lock (lines) return lines.Any(l => l.Contains(text));
+    }
+
     /// <summary>Everything `show` reports, once it holds each of the given texts.</summary>
     public string Show(params string[] expected)
     {
