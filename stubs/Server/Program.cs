@@ -348,12 +348,11 @@ class Program : INetEventListener
     static void Apply(GameSettings gs, Settings setting, SettingsOption option, int value)
     {
         var fields = typeof(GameSettings).GetFields().Where(f => !f.IsStatic).ToArray();
-        var defaults = typeof(GameSettings).GetFields().Where(f => f.IsStatic).ToArray();
         if (setting == Settings.NONE) return;
         var field = fields[(int)setting - 1];
         int current = (int)field.GetValue(gs);
         int next = option == SettingsOption.ADD ? current + Step(setting) : option == SettingsOption.SUB ? current - Step(setting)
-            : option == SettingsOption.RESET ? (int)defaults[(int)setting - 1].GetValue(null) : option == SettingsOption.SET ? value : current;
+            : option == SettingsOption.RESET ? (int)field.GetValue(new GameSettings()) : option == SettingsOption.SET ? value : current;
         field.SetValue(gs, next);
     }
 
