@@ -19,10 +19,10 @@ public sealed class Program : IDisposable
     readonly List<string> lines = new List<string>();
     int cursor;
 
-    Program(string project, string dll, IEnumerable<string> args)
+    Program(string project, string dll, IEnumerable<string> args, string dir = null)
     {
         var config = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)));
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Root };
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = dir ?? Root };
         info.ArgumentList.Add(Path.Combine(Root, project, "bin", config, "net10.0", dll));
         foreach (var a in args) info.ArgumentList.Add(a);
         process = Process.Start(info);
@@ -54,8 +54,28 @@ public sealed class Program : IDisposable
         return server;
     }
 
-    public static Program Start(int port, params string[] args) =>
-        new Program("example", "example.dll", new[] { "--port", port.ToString(), "--prefs", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") }.Concat(args));
+    public static Program Start(int port, params string[] args) => StartIn(null, port, args);
+
+    /// <summary>
+    /// The start run from dir, which then holds the client's data (001_part); a fresh prefs file
+    /// unless args name one.
+    /// </summary>
+    public static Program StartIn(string dir, int port, params string[] args) =>
+        new Program("example", "example.dll", new[] { "--port", port.ToString() }
+            .Concat(args.Contains("--prefs") ? args : args.Prepend(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json")).Prepend("--prefs")), dir);
+
+    /// <summary>A copy of the client's data in a new folder, to run the start from.</summary>
+    public static string CopyOfData()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        foreach (var file in new[] { "StreamingAssets", "Data" }.SelectMany(d => Directory.GetFiles(Path.Combine(Root, "001_part", d), "*", SearchOption.AllDirectories)))
+        {
+            var copy = Path.Combine(dir, Path.GetRelativePath(Root, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        return dir;
+    }
 
     public void Send(params string[] commands)
     {
