@@ -23,12 +23,12 @@ public class PanelTests
         return file;
     }
 
-    /// <summary>The server stand-in with StatsData, and player 7 on the menu, pointed at its stats service.</summary>
+    /// <summary>The server stand-in with StatsData, and player 7 on the menu, on the start's default stats address.</summary>
     static void WithWebUser(Action<Program, int> job)
     {
         int port = Program.FreePort();
         using var server = Program.Server(port, "--data", StatsData());
-        using var player = Program.Start(port, "--stats", $"http://127.0.0.1:{port + 1}", "-userid", "7", "-gamecode", "abc");
+        using var player = Program.Start(port, "-userid", "7", "-gamecode", "abc");
         player.Show("--- show MenuScene");
         job(player, port);
     }
