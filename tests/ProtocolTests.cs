@@ -187,6 +187,14 @@ public class ProtocolTests
         var full = RoundTrip(new FullGameInfo { player = NewPlayer(1), players = new List<PlayerInfo>() }, new FullGameInfo());
         Assert.Null(full.lastDropCard);
         Assert.Null(full.playerTimer);
+        var noCharacter = NewPlayer(2);
+        noCharacter.character = null;
+        var writer = new NetDataWriter();
+        writer.Put(noCharacter);
+        writer.Put(99);
+        var reader = new NetDataReader(writer.CopyData());
+        new PlayerInfo().Deserialize(reader);
+        Assert.Equal(99, Utils.GetInt(reader));
     }
 
     [Fact]

@@ -60,8 +60,8 @@ namespace SymeRix
             {
                 writer.Put(item);
             }
-            if(character != null)
-            writer.Put(character);
+            // A blank character stands in for one not yet assigned, as the reader always reads one.
+            writer.Put(character ?? new Character());
         }
 
 
@@ -77,7 +77,7 @@ namespace SymeRix
             handCardsCount = Utils.GetInt(reader);
             handCardsInfo = Utils.GetList<Card>(reader);
             tableCardsInfo = Utils.GetList<Card>(reader);
-            // Character is always read here, whatever the writer put.
+            // Character is always read here, as Serialize always writes one.
             character = new Character();
             character.Deserialize(reader);
         }
