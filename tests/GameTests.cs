@@ -6,7 +6,7 @@ using Xunit;
 public class GameTests
 {
     const string Card10 = "{\"id\":10,\"type\":\"BASIC_CARD\",\"symbol\":\"HEARTS\",\"number\":\"NUNMBER_A\",\"name\":\"BANG\"}";
-    const string Card11 = "{\"id\":11,\"type\":\"BLUE_CARD\",\"symbol\":\"PIKES\",\"number\":\"NUNMBER_2\",\"name\":\"BARREL\",\"specialBlue\":true}";
+    const string Card11 = "{\"id\":11,\"type\":\"BLUE_CARD\",\"symbol\":\"PIKES\",\"number\":\"NUNMBER_2\",\"name\":\"BARREL\",\"text\":\"BARREL\",\"specialBlue\":true}";
     const string Full = "{\"player\":{\"id\":1,\"userInfo\":{\"name\":\"Guest 1\"},\"gameRole\":\"SHERIFF\",\"playerStatus\":\"ALIVE\",\"life\":4,\"handCardsCount\":2,"
         + "\"handCardsInfo\":[" + Card10 + "," + Card11 + "],\"character\":{\"id\":3,\"name\":\"WILLY\",\"life\":4}},"
         + "\"players\":[{\"id\":2,\"userInfo\":{\"name\":\"Guest 2\"},\"playerStatus\":\"ALIVE\",\"life\":3,\"handCardsCount\":3,"
@@ -75,6 +75,8 @@ public class GameTests
         t.server.Send("Guest 1 GAME_EVENT CARD_MOVE {\"syncId\":3,\"cardSource\":{\"targetType\":\"HAND\",\"playerId\":2},\"cardTarget\":{\"targetType\":\"TABLE\",\"playerId\":2},\"cardCount\":1,\"cards\":[{\"id\":21,\"type\":\"BLUE_CARD\",\"name\":\"BARREL\"}]}");
         var shown = t.owner.Show("id=21 name=BARREL at 754 804");
         Assert.Equal(2, Regex.Matches(shown, "id=0 name=- at \\d+ 960").Count);
+        t.server.Send("Guest 1 GAME_EVENT CARD_MOVE {\"syncId\":4,\"cardSource\":{\"targetType\":\"HAND\",\"playerId\":2},\"cardTarget\":{\"targetType\":\"DROP\"},\"cardCount\":2,\"cards\":[{\"id\":22,\"type\":\"BASIC_CARD\",\"name\":\"PUNCH\"}]}");
+        Assert.DoesNotMatch("id=0 name=- at \\d+ 960", t.owner.Show("card dropCard id=22 name=PUNCH"));
         t.server.Send("Guest 1 GAME_EVENT CARD_LIST_SELECT {\"cards\":[{\"id\":30,\"type\":\"BASIC_CARD\",\"name\":\"BEER\"}]}");
         t.owner.Show("id=30 name=BEER");
         t.server.Send("Guest 1 GAME_EVENT PLAYER_TIMER {\"playerId\":1,\"timerType\":\"WAIT\",\"action\":\"PHASE_1\"}");
@@ -139,8 +141,10 @@ public class GameTests
     {
         using var t = InGame();
         var shown = t.owner.Show("name=BANG");
+        t.owner.Send("mouse " + At(shown, "Card\\(Clone\\) id=11"));
+        t.owner.Show("card zoomSelectedCard id=11 name=BARREL");
         t.owner.Send("mouse " + At(shown, "Card\\(Clone\\) id=10"));
-        t.owner.Show("card zoomSelectedCard id=10 name=BANG at 665 93");
+        Assert.Single(Regex.Matches(t.owner.Show("card zoomSelectedCard id=10 name=BANG at 665 93"), "Draw on a"));
         t.owner.Send("mouse 5 5");
         Assert.DoesNotContain("zoomSelectedCard", t.owner.Show("name=BANG"));
         t.owner.Send("resize 1280 720");

@@ -267,6 +267,15 @@ public class Card : MonoBehaviour
                     twoActions.SetActive(false);
                 }
             }
+            else
+            {
+                textMeshCardText.gameObject.SetActive(false);
+                if (cardActions != null)
+                {
+                    oneAction.SetActive(false);
+                    twoActions.SetActive(false);
+                }
+            }
         }
     }
 

@@ -170,7 +170,8 @@ public class CardListPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Cards with the same name are merged by appending their suit lists to the first one found.
+    /// Cards with the same name are merged by appending their suit lists to the first one found,
+    /// which is a copy, so the catalogue's own lists stay as they are.
     /// </summary>
     private void AddCardList(CardList originalCardList, CardList newCardList)
     {
@@ -196,7 +197,12 @@ public class CardListPanel : MonoBehaviour
 
             if (!finded)
             {
-                originalCardList.cards.Add(newCard);
+                originalCardList.cards.Add(new CardList.Card
+                {
+                    name = newCard.name, text = newCard.text, actions = newCard.actions, secondActions = newCard.secondActions,
+                    hearts = new List<int>(newCard.hearts), tiles = new List<int>(newCard.tiles),
+                    clovers = new List<int>(newCard.clovers), pikes = new List<int>(newCard.pikes)
+                });
             }
         }
     }

@@ -254,6 +254,7 @@ public class ClientController : MonoBehaviour, INetEventListener
         {
             server.Disconnect();
         }
+        client.Stop();
     }
 
 #endregion

@@ -43,15 +43,14 @@ public class GameHistory : MonoBehaviour
     public void NextPage()
     {
         DisableButtons();
-        // page changes before the request and is then overwritten by the reply, even if the
-        // request fails.
-        StartCoroutine(GetHistory(++page));
+        // page is taken from the reply, so a failed request leaves it as it was.
+        StartCoroutine(GetHistory(page + 1));
     }
 
     public void PrevPage()
     {
         DisableButtons();
-        StartCoroutine(GetHistory(--page));
+        StartCoroutine(GetHistory(page - 1));
     }
 
     public void FirstPage()
@@ -95,17 +94,17 @@ public class GameHistory : MonoBehaviour
 
                 // Assumes at most 10 results and at least 10 panels; extra panels are hidden.
                 for (var i = allData.result.Length; i < 10; i++) gameHistoryPanels[i].gameObject.SetActive(false);
-
-                // Buttons are only re-enabled on success; after an error they stay disabled.
-                firstPageButton.interactable = this.page != 0;
-                prevPageButton.interactable = this.page != 0;
-                nextPageButton.interactable = this.page != maxPage;
-                lastPageButton.interactable = this.page != maxPage;
             }
             else
             {
                 Debug.Log(www.error);
             }
+
+            // Buttons are re-enabled for the page shown, also after an error.
+            firstPageButton.interactable = this.page != 0;
+            prevPageButton.interactable = this.page != 0;
+            nextPageButton.interactable = this.page != maxPage;
+            lastPageButton.interactable = this.page != maxPage;
         }
     }
 }

@@ -109,8 +109,8 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
             case GameEvent.LobbyEventType.GAME_SETTING_ONE:
                 var settingChange = new OneGameSetting();
                 settingChange.Deserialize(reader);
-                // FindNumberPanelController returns null for a setting with no panel, and
-                // SetGameSetting dereferences it without a check.
+                // FindNumberPanelController returns null for a setting with no panel, which
+                // SetGameSetting skips.
                 SetGameSetting(FindNumberPanelController(settingChange.settings), settingChange.settingsOption,
                     settingChange.value);
                 break;
@@ -193,6 +193,8 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
 
     private void SetGameSetting(NumberPanelController numberPanelController, SettingsOption settingsOption, int value)
     {
+        if (numberPanelController == null)
+            return;
         switch (settingsOption)
         {
             case SettingsOption.ADD:

@@ -178,7 +178,7 @@ public class MovingCardController : MonoBehaviour
 			{
 				MovingCard movingCard = new MovingCard
 				{
-					cardData = (cardsData != null && cardsData.Count >= 1) ? cardsData[i] : card.CardData,
+					cardData = (cardsData != null && cardsData.Count > i) ? cardsData[i] : card.CardData,
 					sourceCard = card,
 					targetCard = targetCard,
 					sourceCardHolder = sourceCardHolder,

@@ -468,6 +468,7 @@ public class StreamingAssetsManager : MonoBehaviour
 
     private byte[] GetBytes(Stream stream)
     {
+        using (stream)
         using (var memoryStream = new MemoryStream())
         {
             stream.CopyTo(memoryStream);
