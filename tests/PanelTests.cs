@@ -38,7 +38,7 @@ public class PanelTests
     {
         int port = Program.FreePort();
         var dir = Program.CopyOfData();
-        File.WriteAllText(Path.Combine(dir, "001_part", "StreamingAssets", "localization", "test.dat"), "Test\n--UI\nGAMES\nPartien\n");
+        File.WriteAllText(Path.Combine(dir, "Client", "StreamingAssets", "localization", "test.dat"), "Test\n--UI\nGAMES\nPartien\n");
         var prefs = Path.Combine(dir, "prefs.json");
         using var server = Program.Server(port);
         using (var player = Program.StartIn(dir, port, "--prefs", prefs))

@@ -57,8 +57,8 @@ public sealed class Program : IDisposable
     public static Program Start(int port, params string[] args) => StartIn(null, port, args);
 
     /// <summary>
-    /// The start run from dir, which then holds the client's data (001_part); a fresh prefs file
-    /// unless args name one.
+    /// The start run from dir, which then holds the client's data (Client/StreamingAssets and
+    /// Client/Data); a fresh prefs file unless args name one.
     /// </summary>
     public static Program StartIn(string dir, int port, params string[] args) =>
         new Program("example", "example.dll", new[] { "--port", port.ToString() }
@@ -68,7 +68,7 @@ public sealed class Program : IDisposable
     public static string CopyOfData()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
-        foreach (var file in new[] { "StreamingAssets", "Data" }.SelectMany(d => Directory.GetFiles(Path.Combine(Root, "001_part", d), "*", SearchOption.AllDirectories)))
+        foreach (var file in new[] { "StreamingAssets", "Data" }.SelectMany(d => Directory.GetFiles(Path.Combine(Root, "Client", d), "*", SearchOption.AllDirectories)))
         {
             var copy = Path.Combine(dir, Path.GetRelativePath(Root, file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
