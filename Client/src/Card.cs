@@ -39,7 +39,7 @@ public class Card : MonoBehaviour
     /// Order matters: the position of each suit here is the sprite index substituted into card
     /// text, so it must match the sprite asset order.
     /// </summary>
-    private static string[] types = {"HEARTS", "TILES", "CLOVERS", "PIKES"};
+    private static string[] symbols = {"HEARTS", "TILES", "CLOVERS", "PIKES"};
 
     public CardTarget.CardTargetType cardTargetType;
     public bool hidden;
@@ -229,11 +229,11 @@ public class Card : MonoBehaviour
             {
                 textMeshCardText.text = LocalizationManager.instance.GetValue("CARD_INFO", card.text.ToUpper());
 
-                for (int i = 0; i < Card.types.Length; i++)
+                for (int i = 0; i < Card.symbols.Length; i++)
                 {
                     // Suit tags such as <HEARTS> in the localized text become inline TextMeshPro
                     // sprites, e.g. <CLOVERS> becomes <sprite index=2>.
-                    textMeshCardText.text = textMeshCardText.text.Replace("<" + Card.types[i] + ">", "<sprite index=" + i + ">");
+                    textMeshCardText.text = textMeshCardText.text.Replace("<" + Card.symbols[i] + ">", "<sprite index=" + i + ">");
                 }
 
                 // Forces the text mesh to rebuild now so the layout reflects the new text before

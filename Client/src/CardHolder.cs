@@ -158,22 +158,22 @@ public class CardHolder : MonoBehaviour
 
     public void RemoveCard(SymeRix.Card card)
     {
-        Card card1 = null;
+        Card toRemove = null;
         foreach (var c in cards)
         {
             // Matches by reference to the same SymeRix.Card object, not by id as RemoveCards
             // does.
             if (c.CardData == card)
             {
-                card1 = c;
+                toRemove = c;
                 break;
             }
         }
 
-        if (card1 != null)
+        if (toRemove != null)
         {
-            cards.Remove(card1);
-            Destroy(card1.gameObject);
+            cards.Remove(toRemove);
+            Destroy(toRemove.gameObject);
             RefreshCards();
         }
     }
@@ -190,7 +190,7 @@ public class CardHolder : MonoBehaviour
 
     public void RemoveCards(List<SymeRix.Card> cardsList)
     {
-        List<Card> removeCard = new List<Card>();
+        List<Card> cardsToRemove = new List<Card>();
 
         foreach (var card in cards)
         {
@@ -198,12 +198,12 @@ public class CardHolder : MonoBehaviour
             {
                 if (card.Id == c.id)
                 {
-                    removeCard.Add(card);
+                    cardsToRemove.Add(card);
                 }
             }
         }
 
-        foreach (var card in removeCard)
+        foreach (var card in cardsToRemove)
         {
             cards.Remove(card);
             Destroy(card.gameObject);

@@ -113,11 +113,11 @@ public class CardListPanel : MonoBehaviour
 
 
         //Destroy all buttons
-        foreach (Transform card in cardListPanel.transform)
+        foreach (Transform button in cardListPanel.transform)
         {
             // Destroy takes effect at the end of the frame, so old buttons still sit beside the
             // new ones until then.
-            Destroy(card.gameObject);
+            Destroy(button.gameObject);
         }
 
         ShowListInButtons();
@@ -180,7 +180,7 @@ public class CardListPanel : MonoBehaviour
 
         foreach (CardList.Card newCard in newCardList.cards)
         {
-            bool finded = false;
+            bool found = false;
             foreach (CardList.Card originalCard in originalCardList.cards)
             {
                 if (originalCard.name == newCard.name)
@@ -190,12 +190,12 @@ public class CardListPanel : MonoBehaviour
                     originalCard.hearts.AddRange(newCard.hearts);
                     originalCard.clovers.AddRange(newCard.clovers);
                     originalCard.pikes.AddRange(newCard.pikes);
-                    finded = true;
+                    found = true;
                     break;
                 }
             }
 
-            if (!finded)
+            if (!found)
             {
                 originalCardList.cards.Add(new CardList.Card
                 {
@@ -225,8 +225,8 @@ public class CardListPanel : MonoBehaviour
         foreach (string name in characterList.name)
         { 
             //Create button
-            GameObject Card = Instantiate(cardButtonPrefab, cardListPanel.transform);
-            CardButton cardButton = Card.GetComponent<CardButton>();
+            GameObject buttonObject = Instantiate(cardButtonPrefab, cardListPanel.transform);
+            CardButton cardButton = buttonObject.GetComponent<CardButton>();
             cardButton.cardType = characterList.cardType;
             cardButton.card = card;
 
@@ -236,8 +236,8 @@ public class CardListPanel : MonoBehaviour
             // text.
             cardButton.cardData.text = name;
 
-            Card.GetComponentInChildren<Text>().text = LocalizationManager.instance.GetValue("CARD_NAME", name);
-            Debug.Log(Card.name.ToString());
+            buttonObject.GetComponentInChildren<Text>().text = LocalizationManager.instance.GetValue("CARD_NAME", name);
+            Debug.Log(buttonObject.name);
         }
     }
 
@@ -249,12 +249,12 @@ public class CardListPanel : MonoBehaviour
         foreach(CardList.Card card in cardList.cards)
         {
             //Create button
-            GameObject Card = Instantiate(cardButtonPrefab, cardListPanel.transform);
-            CardButton cardButton = Card.GetComponent<CardButton>();
+            GameObject buttonObject = Instantiate(cardButtonPrefab, cardListPanel.transform);
+            CardButton cardButton = buttonObject.GetComponent<CardButton>();
             cardButton.cardType = cardList.cardType;
             cardButton.card = this.card;
             cardButton.cardData = card;
-            Card.GetComponentInChildren<Text>().text = LocalizationManager.instance.GetValue("CARD_NAME", card.name);
+            buttonObject.GetComponentInChildren<Text>().text = LocalizationManager.instance.GetValue("CARD_NAME", card.name);
         }
     }
 

@@ -216,12 +216,12 @@ public class GameScene : MonoBehaviour, IGameEventListener
 
 
         discordManager = DiscordManager.getDiscordManager();
-        Discord.Activity ac = new Discord.Activity
+        Discord.Activity activity = new Discord.Activity
         {
             State = "Selecting character",
             Instance = true,
         };
-        discordManager.UpdateActivity(ac);
+        discordManager.UpdateActivity(activity);
 
         // Window size is polled once a second, starting after one second, rather than every frame.
         InvokeRepeating(nameof(CheckWindowSize), 1F, 1F);
@@ -526,15 +526,15 @@ public class GameScene : MonoBehaviour, IGameEventListener
         // tables and the layout list used is enemyPositions[2]. The value stays -1 until tables
         // exist, which is what FULL_GAME_INFO checks.
         this.playerCount = playerCount - 2;
-        GameObject tmp = Instantiate(playerTablePrefab);
-        ownPlayerTable = tmp.GetComponent<PlayerTable>();
+        GameObject tableObject = Instantiate(playerTablePrefab);
+        ownPlayerTable = tableObject.GetComponent<PlayerTable>();
         ownPlayerTable.HideInfo = true;
         for (int i = 0; i < playerCount - 1; i++)
         {
-            tmp = Instantiate(playerTablePrefab);
-            PlayerTable tmpPlayerTable = tmp.GetComponent<PlayerTable>();
-            tmpPlayerTable.Swap = true;
-            playerTables.Add(tmpPlayerTable);
+            tableObject = Instantiate(playerTablePrefab);
+            PlayerTable enemyTable = tableObject.GetComponent<PlayerTable>();
+            enemyTable.Swap = true;
+            playerTables.Add(enemyTable);
         }
         Refresh();
     }
@@ -669,7 +669,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
         {
             OnPlayerTimer(fullGameInfo.playerTimer);
         }
-        Discord.Activity ac = new Discord.Activity
+        Discord.Activity activity = new Discord.Activity
         {
             State = "In Game",
             Instance = true,
@@ -682,7 +682,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
                         Start = System.DateTimeOffset.Now.ToUnixTimeSeconds(),
                     },
         };
-        discordManager.UpdateActivity(ac);
+        discordManager.UpdateActivity(activity);
 
     }
 

@@ -98,10 +98,10 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
                     numberPanelController.ResetValue();
                 break;
             case GameEvent.LobbyEventType.GAME_SETTING:
-                var oneChange = new GameSetting();
-                oneChange.Deserialize(reader);
+                var allChange = new GameSetting();
+                allChange.Deserialize(reader);
                 // Each entry is applied as an absolute Set, whatever option the sender used.
-                foreach (var oneGameSettingSet in oneChange.settings)
+                foreach (var oneGameSettingSet in allChange.settings)
                     SetGameSetting(FindNumberPanelController(oneGameSettingSet.settings), SettingsOption.SET,
                         oneGameSettingSet.value);
                 break;
@@ -185,9 +185,9 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
     /// </summary>
     private NumberPanelController FindNumberPanelController(Settings settings)
     {
-        foreach (var nPCs in numberPanelControllers)
-            if (nPCs.settingType == settings)
-                return nPCs;
+        foreach (var numberPanelController in numberPanelControllers)
+            if (numberPanelController.settingType == settings)
+                return numberPanelController;
         return null;
     }
 

@@ -13,7 +13,7 @@ public class LocalizedText : MonoBehaviour
     /// Kept so SetLocText can be called again after a language change.
     /// </summary>
     private string originalTag;
-    private TextMeshProUGUI text2;
+    private TextMeshProUGUI textMeshPro;
     private Text text;
 
     private void Start()
@@ -21,8 +21,8 @@ public class LocalizedText : MonoBehaviour
         text = GetComponent<Text>();
         if (text == null)
         {
-            text2 = GetComponent<TextMeshProUGUI>();
-            originalTag = text2.text;
+            textMeshPro = GetComponent<TextMeshProUGUI>();
+            originalTag = textMeshPro.text;
         }
         else
         {
@@ -35,7 +35,7 @@ public class LocalizedText : MonoBehaviour
     public void SetLocText()
     {
         if (text == null)
-            text2.text = LocalizationManager.instance.GetValue(category, originalTag);
+            textMeshPro.text = LocalizationManager.instance.GetValue(category, originalTag);
         else
             text.text = LocalizationManager.instance.GetValue(category, originalTag);
     }

@@ -21,7 +21,7 @@ public class MovingCardController : MonoBehaviour
 	public Card movingCard;
 	public float movingSpeed;
 
-	private float tempMovingSpeed;
+	private float currentMovingSpeed;
 
 	private bool moving;
 	private SymeRix.Card cardData;
@@ -46,7 +46,7 @@ public class MovingCardController : MonoBehaviour
 		if (moving)
 		{
 			float distance = Vector2.Distance(movingCard.transform.position, targetPosition);
-			Vector2 step = targetDirection * tempMovingSpeed * Time.deltaTime;
+			Vector2 step = targetDirection * currentMovingSpeed * Time.deltaTime;
 			// Snaps to the end when the next step would overshoot, so the card never passes its
 			// target.
 			if (distance > step.magnitude)
@@ -301,7 +301,7 @@ public class MovingCardController : MonoBehaviour
 		this.movingCard.SetCard(movingCard.cardData);
 		// Speed scales with distance, so every move takes about 1 / movingSpeed seconds whatever
 		// its length.
-		this.tempMovingSpeed = Vector2.Distance(this.movingCard.transform.position, targetPosition) * movingSpeed;
+		this.currentMovingSpeed = Vector2.Distance(this.movingCard.transform.position, targetPosition) * movingSpeed;
 	}
 
 }

@@ -27,16 +27,16 @@ public class SettingsController : MonoBehaviour
 		// one; non-adjacent duplicates would stay.
 		foreach (var resolution in UnityEngine.Screen.resolutions)
 		{
-			Resolution resolution2 = new Resolution()
+			Resolution entry = new Resolution()
 			{
 				width = resolution.width,
 				height = resolution.height
 			};
-			if (resolution2.width != width || resolution2.height != height)
+			if (entry.width != width || entry.height != height)
 			{
-				width = resolution2.width;
-				height = resolution2.height;
-				resolutions.Add(resolution2);
+				width = entry.width;
+				height = entry.height;
+				resolutions.Add(entry);
 			}
 		}
 	}
@@ -145,8 +145,8 @@ public class SettingsController : MonoBehaviour
 			LocalizationManager.instance.SetLocatization(languageDropdown.value);
 			{
 				// Texts already on screen are refreshed by hand after the language switch.
-				var t = GameObject.FindObjectsOfType<LocalizedText>();
-				foreach (var item in t)
+				var localizedTexts = GameObject.FindObjectsOfType<LocalizedText>();
+				foreach (var item in localizedTexts)
 				{
 					item.SetLocText();
 				}

@@ -31,9 +31,9 @@ namespace SymeRix.Event.Game
         {
             // A fresh list is built on every read, so entries never pile up across messages.
             settings = new List<OneGameSettingSet>();
-            int temp = Utils.GetInt(reader);
+            int count = Utils.GetInt(reader);
             // Stops at EndOfData, so an overstated count cannot read past the data.
-            for (int i = 0; i < temp && !reader.EndOfData; i++)
+            for (int i = 0; i < count && !reader.EndOfData; i++)
             {
                 settings.Add
                     (
