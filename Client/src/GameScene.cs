@@ -478,7 +478,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
         // Half the camera height minus 0.75 of the zoom scale is the highest centre y that keeps
         // the card on screen; x uses the aspect ratio and half the scale.
         float y = Camera.main.orthographicSize - 0.75f * zoomCard.transform.localScale.y;
-        float x = ((float)Screen.width / (float)Screen.height) * Camera.main.orthographicSize - 0.5f * zoomCard.transform.localScale.x;
+        float x = ((float)Screen.width / Screen.height) * Camera.main.orthographicSize - 0.5f * zoomCard.transform.localScale.x;
 
         float newPosY = Mathf.Clamp(selectCard.transform.position.y, -y, y);
         float newPosX = Mathf.Clamp(selectCard.transform.position.x, -x, x);
@@ -515,8 +515,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
         // The zero direction makes the 2D raycast a point test under the mouse.
         Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        RaycastHit2D hit = Physics2D.Raycast(new Vector2(mousePos.x, mousePos.y), Vector2.zero, Mathf.Infinity, mask);
-        return hit;
+        return Physics2D.Raycast(new Vector2(mousePos.x, mousePos.y), Vector2.zero, Mathf.Infinity, mask);
     }
 
 
@@ -589,16 +588,14 @@ public class GameScene : MonoBehaviour, IGameEventListener
         // unit.
         float pixelScale = Screen.height / (Camera.main.orthographicSize * 2.0f);
 
-        float width = ((float)Screen.width) / pixelScale;
-        float height = ((float)Screen.height) / pixelScale;
+        float width = Screen.width / pixelScale;
+        float height = Screen.height / pixelScale;
 
-        RectTransform logRectTransform = logRect;
-        RectTransform chatRectTransform = chatRect;
         // Chat and log panels each take a quarter of the canvas width and a third of its height;
         // the info area takes half the width.
-        Vector2 halfSize = new Vector2(mainCanvasRect.sizeDelta.x / 4, mainCanvasRect.sizeDelta.y / 3);
-        chatRectTransform.sizeDelta = halfSize;
-        logRectTransform.sizeDelta = halfSize;
+        Vector2 panelSize = new Vector2(mainCanvasRect.sizeDelta.x / 4, mainCanvasRect.sizeDelta.y / 3);
+        chatRect.sizeDelta = panelSize;
+        logRect.sizeDelta = panelSize;
 
         logRect.gameObject.GetComponent<LogPanelController>().Refresh();
         chatRect.gameObject.GetComponent<ChatPanelController>().Refresh();

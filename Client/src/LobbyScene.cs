@@ -219,8 +219,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
     {
         foreach (var numberPanelController in numberPanelControllers) numberPanelController.ResetValue();
 
-        var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING_RESET);
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING_RESET);
     }
 
     /// <summary>
@@ -241,8 +240,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
             });
         }
 
-        var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
     }
 
     /// <summary>
@@ -270,8 +268,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
                 value = numberPanelController.value
             });
 
-        var client = ClientController.getClientController();
-        client.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
+        clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.GAME_SETTING, allChange);
     }
 
     public void OnGameReceive(NetPeer peer, NetPacketReader reader)

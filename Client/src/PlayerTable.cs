@@ -191,10 +191,10 @@ public class PlayerTable : MonoBehaviour
         roleTransform.localPosition = new Vector2(0, height);
 
         characterBack.transform.localPosition = new Vector2(cardWidth / 2 + gap, cardHeight / 2 + (gap + cardHeight - 0.1f * cardHeight));
-        characterBack.transform.localScale = new Vector2(cardWidth / 1, cardWidth);
+        characterBack.transform.localScale = new Vector2(cardWidth, cardWidth);
         // Needs cardWidth and cardHeight from just above, so it must stay after their computation.
         RefreshLife();
-        character.transform.localScale = new Vector2(cardWidth / 1, cardWidth);
+        character.transform.localScale = new Vector2(cardWidth, cardWidth);
 
         // Holder sizes must be set before their RefreshCards calls below.
         this.tableCardHolder.height = this.handCardHolder.height = this.cardHeight;
