@@ -53,7 +53,10 @@ public class GameHistoryPanel : MonoBehaviour
                 ? string.Format(LocalizationManager.instance.GetValue("UI", "KILLED_BY"), info.death_username)
                 : LocalizationManager.instance.GetValue("UI", "DEAD");
         status.color = info.death < -1 ? greenColor : redColor;
-        // Role 4 also counts as a win when role 1 won.
-        roleWon.color = info.role == info.wonrole || info.role == 4 && info.wonrole == 1 ? greenColor : redColor;
+        // A deputy also counts as a winner when the sheriff's side won.
+        roleWon.color = info.role == info.wonrole ||
+                        info.role == (int) PlayerInfo.GameRoles.DEPUTY && info.wonrole == (int) PlayerInfo.GameRoles.SHERIFF
+            ? greenColor
+            : redColor;
     }
 }

@@ -86,9 +86,9 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
                 playerListPanelController.SetUserInfo(playerList.userInfos);
                 break;
             case GameEvent.LobbyEventType.GAME_STATE_CHANGE:
-                var s = reader.GetByte();
-                // Only the value 2 switches to the game scene; other values are ignored.
-                if (s == 2) SceneManager.LoadScene("GameScene");
+                var gameState = (GameInfo.GameState) reader.GetByte();
+                // Only GAME switches to the game scene; other states are ignored.
+                if (gameState == GameInfo.GameState.GAME) SceneManager.LoadScene("GameScene");
                 break;
             case GameEvent.LobbyEventType.LEAVE_GAME:
                 SceneManager.LoadScene("MenuScene");
