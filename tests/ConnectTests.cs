@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 1: connect and log in; the server down or closing.</summary>
+/// <summary>Connect and log in; the server down or closing.</summary>
 public class ConnectTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 8 to 15: the game table, driven by events from the server stand-in's console.</summary>
+/// <summary>The game table, driven by events from the server stand-in's console.</summary>
 public class GameTests
 {
     const string Card10 = "{\"id\":10,\"type\":\"BASIC_CARD\",\"symbol\":\"HEARTS\",\"number\":\"NUNMBER_A\",\"name\":\"BANG\"}";
@@ -151,7 +151,7 @@ public class GameTests
         t.owner.Show("id=10 name=BANG at 444 62");
     }
 
-    /// <summary>Job 20: the Discord activity follows the screens.</summary>
+    /// <summary>The Discord activity follows the screens.</summary>
     [Fact]
     public void PresenceFollowsTheScreens()
     {

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 2 to 7: browse, create, join, the lobby, chat and the game log.</summary>
+/// <summary>Browse, create, join, the lobby, chat and the game log.</summary>
 public class MenuTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 16 to 19: the menu's settings, card browser, stats and history panels.</summary>
+/// <summary>The menu's settings, card browser, stats and history panels.</summary>
 public class PanelTests
 {
     /// <summary>

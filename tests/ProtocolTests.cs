@@ -8,7 +8,7 @@ using SymeRix.Event.Game.Event;
 using SymeRix.Event.Game.Select;
 using Xunit;
 
-/// <summary>Job 21: every message reads back what it wrote; short or forged streams give defaults.</summary>
+/// <summary>Every message reads back what it wrote; short or forged streams give defaults.</summary>
 public class ProtocolTests
 {
     static readonly JsonSerializerOptions Fields = new JsonSerializerOptions { IncludeFields = true };

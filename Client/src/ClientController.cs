@@ -152,7 +152,7 @@ public class ClientController : MonoBehaviour, INetEventListener
 
     public void SetSceneEventListener(IGameEventListener sceneEventListener) => this.sceneEventListener = sceneEventListener;
 
-    #region LiteNetListenerEvents
+    #region INetEventListener
 
     public void OnConnectionRequest(ConnectionRequest request)
     {

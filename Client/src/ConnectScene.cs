@@ -140,7 +140,7 @@ public class ConnectScene : MonoBehaviour, IGameEventListener
     }
 
     /// <summary>
-    /// The only ANY message expected here is the login reply.
+    /// The only LOGIN_EVENT message expected here is the login reply.
     /// </summary>
     public void OnAnyReceive(NetPeer peer, NetPacketReader reader)
     {

@@ -523,7 +523,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
     {
         // Stores the index into enemyPositions, not the count: with 4 players there are 3 enemy
         // tables and the layout list used is enemyPositions[2]. The value stays -1 until tables
-        // exist, which is what FULL_GAME_INFO checks.
+        // exist, which is what FULL_GAME_EVENT checks.
         this.playerCount = playerCount - 2;
         GameObject tableObject = Instantiate(playerTablePrefab);
         ownPlayerTable = tableObject.GetComponent<PlayerTable>();
@@ -540,7 +540,7 @@ public class GameScene : MonoBehaviour, IGameEventListener
 
     /// <summary>
     /// Negative ids and the own id map to the own table; unknown ids give null, which callers other
-    /// than PLAYER_CONNECTION do not check.
+    /// than CONNECTION_CHANGE do not check.
     /// </summary>
     public PlayerTable GetPlayerTable(long playerId)
     {

@@ -30,11 +30,11 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
     private void Start()
     {
         clientController = ClientController.getClientController();
-        // Registers this scene as the event listener before requesting info, so the GetInfo reply
+        // Registers this scene as the event listener before requesting info, so the LOBBY_INFO reply
         // is delivered here.
         clientController.SetSceneEventListener(this);
         discordManager = DiscordManager.getDiscordManager();
-        // Asks for the full lobby state; the reply arrives as a GetInfo event in OnLobbyReceive.
+        // Asks for the full lobby state; the reply arrives as a LOBBY_INFO event in OnLobbyReceive.
         clientController.Send(GameEvent.Type.LOBBY_EVENT, GameEvent.LobbyEventType.LOBBY_INFO);
         var activity = new Activity
         {
@@ -100,7 +100,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
             case GameEvent.LobbyEventType.GAME_SETTING:
                 var allChange = new GameSetting();
                 allChange.Deserialize(reader);
-                // Each entry is applied as an absolute Set, whatever option the sender used.
+                // Each entry is applied as an absolute SET, whatever option the sender used.
                 foreach (var oneGameSettingSet in allChange.settings)
                     SetGameSetting(FindNumberPanelController(oneGameSettingSet.settings), SettingsOption.SET,
                         oneGameSettingSet.value);
@@ -223,7 +223,7 @@ public class LobbyScene : MonoBehaviour, IGameEventListener
     }
 
     /// <summary>
-    /// Zeroes only the timer panels and sends them as one AllSettingsChange so the server gets a
+    /// Zeroes only the timer panels and sends them as one GAME_SETTING so the server gets a
     /// single update.
     /// </summary>
     public void RemoveTimerValues()

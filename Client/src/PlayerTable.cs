@@ -107,7 +107,7 @@ public class PlayerTable : MonoBehaviour
 
     public void SetPlayerInfo(PlayerInfo playerInfo)
     {
-        // DisposedDead counts both as dead and as disconnected.
+        // DEAD_AND_DISONNECTED counts both as dead and as disconnected.
         this.death = playerInfo.playerStatus == PlayerInfo.PlayerStatus.DEAD || playerInfo.playerStatus == PlayerInfo.PlayerStatus.DEAD_AND_DISONNECTED;
         this.connection = playerInfo.playerStatus != PlayerInfo.PlayerStatus.DISCONNECTED && playerInfo.playerStatus != PlayerInfo.PlayerStatus.DEAD_AND_DISONNECTED;
 

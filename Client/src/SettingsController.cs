@@ -43,7 +43,7 @@ public class SettingsController : MonoBehaviour
 
 	public void Show()
 	{
-		//grafique
+		//graphics
 		graphicsDropdown.ClearOptions();
 		// Option 0 is always "Default", so pack list indexes are shifted by one here and in Apply.
 		graphicsDropdown.options.Add(new TMP_Dropdown.OptionData()
@@ -109,7 +109,7 @@ public class SettingsController : MonoBehaviour
 
 	public void Apply()
 	{
-		//grafika
+		//graphics
 		if (this.graphicsDropdown.value > 0)
 		{
 			string graphicsValue = StreamingAssetsManager.graphicsList[graphicsDropdown.value - 1];
@@ -130,7 +130,7 @@ public class SettingsController : MonoBehaviour
 			}
 		}
 
-		//voljna resolution
+		//resolution
 		if (Screen.fullScreen || fullscreenToggle.isOn)
 		{
 			Screen.SetResolution(resolutions[resolutionDropdown.value].width, resolutions[resolutionDropdown.value].height, fullscreenToggle.isOn);
