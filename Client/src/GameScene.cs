@@ -814,8 +814,8 @@ public class GameScene : MonoBehaviour, IGameEventListener
                 // Hand limit for the discard phase: 10 for the character named SEAN, otherwise
                 // current life capped at the character's life. With life 3 and 5 cards, 2 must be
                 // dropped.
-                int numberCards = ownPlayerTable.character.charaterName.Equals("SEAN") ? 10 : ownPlayerTable.Life > ownPlayerTable.character.characterLife ? ownPlayerTable.character.characterLife : ownPlayerTable.Life;
-                int count = ownPlayerTable.handCardHolder.GetAllCards().Count - numberCards;
+                int handLimit = ownPlayerTable.character.charaterName.Equals("SEAN") ? 10 : ownPlayerTable.Life > ownPlayerTable.character.characterLife ? ownPlayerTable.character.characterLife : ownPlayerTable.Life;
+                int count = ownPlayerTable.handCardHolder.GetAllCards().Count - handLimit;
                 SetPhase3Text("PHASE_3", selectedPlayer, count);
                 if (selectedPlayer == ownPlayerTable && count > 0)
                 {

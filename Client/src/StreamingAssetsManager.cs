@@ -30,7 +30,7 @@ public class StreamingAssetsManager : MonoBehaviour
 
     private static ImageData imageData;
 
-    // default folder path of AssetBundle to load.
+    // Application.streamingAssetsPath, read by the static loaders.
     private string streamingAssetsPath;
     /// <summary>
     /// Set by the first Awake only. The static Load and LoadDefault read it, so they must not run
