@@ -76,7 +76,10 @@ public class GameTests
         var shown = t.owner.Show("id=21 name=BARREL at 754 804");
         Assert.Equal(2, Regex.Matches(shown, "id=0 name=- at \\d+ 960").Count);
         t.server.Send("Guest 1 GAME_EVENT CARD_MOVE {\"syncId\":4,\"cardSource\":{\"targetType\":\"HAND\",\"playerId\":2},\"cardTarget\":{\"targetType\":\"DROP\"},\"cardCount\":2,\"cards\":[{\"id\":22,\"type\":\"BASIC_CARD\",\"name\":\"PUNCH\"}]}");
-        Assert.DoesNotMatch("id=0 name=- at \\d+ 960", t.owner.Show("card dropCard id=22 name=PUNCH"));
+        // The listed card flies first and the unlisted one after it, so the pile ends on a back.
+        t.owner.WaitFor("Finished moving card 22");
+        t.owner.WaitFor("Finished moving card null");
+        Assert.DoesNotMatch("id=0 name=- at \\d+ 960", t.owner.Show("card dropCard id=0"));
         t.server.Send("Guest 1 GAME_EVENT CARD_LIST_SELECT {\"cards\":[{\"id\":30,\"type\":\"BASIC_CARD\",\"name\":\"BEER\"}]}");
         t.owner.Show("id=30 name=BEER");
         t.server.Send("Guest 1 GAME_EVENT PLAYER_TIMER {\"playerId\":1,\"timerType\":\"WAIT\",\"action\":\"PHASE_1\"}");
